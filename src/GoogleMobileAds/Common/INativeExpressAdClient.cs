@@ -1,0 +1,36 @@
+using System;
+
+using GoogleMobileAds.Api;
+
+
+namespace GoogleMobileAds.Common
+{
+    /// <summary>
+    /// Client contract for a native express ad view. Like the banner, it is placed at a preset
+    /// AdPosition or at x, y coordinates.
+    /// </summary>
+    public interface INativeExpressAdClient
+    {
+        event EventHandler<EventArgs> OnAdLoaded;
+
+        event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+
+        event EventHandler<EventArgs> OnAdOpening;
+
+        event EventHandler<EventArgs> OnAdClosed;
+
+        event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        void CreateNativeExpressAdView(string adUnitId, AdSize adSize, AdPosition position);
+
+        void CreateNativeExpressAdView(string adUnitId, AdSize adSize, int x, int y);
+
+        void LoadAd(AdRequest request);
+
+        void ShowNativeExpressAdView();
+
+        void HideNativeExpressAdView();
+
+        void DestroyNativeExpressAdView();
+    }
+}
