@@ -1,0 +1,36 @@
+using Complete;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityStandardAssets.CrossPlatformInput;
+using Xunit;
+
+// The engine's state is static: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from an empty scene, no stored settings and no input.</summary>
+public abstract class GameTest
+{
+    protected GameTest()
+    {
+        SceneManager.LoadScene(0);
+        ScoreManager.instance.ResetGame();
+        PlayerPrefs.DeleteAll();
+        foreach (string axis in new[] { "Vertical", "Horizontal", "Jump", "Mouse X" })
+        {
+            CrossPlatformInputManager.SetAxis(axis, 0f);
+        }
+        CrossPlatformInputManager.SetButtonUp("Fire");
+        Engine.Step();
+        Application.quitRequested = false;
+        Application.openedURL = null;
+        UnityEngine.Random.InitState(1);
+    }
+
+    protected static SceneBuilder Load(int buildIndex)
+    {
+        SceneManager.LoadScene(buildIndex);
+        SceneBuilder scene = SceneBuilder.Build();
+        Engine.Step();
+        return scene;
+    }
+}
