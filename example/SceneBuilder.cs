@@ -21,6 +21,7 @@ public class SceneBuilder
     public GameObject Win, Loose, Pause, Score;
     public Text MessageText;
     public MainMenu Menu;
+    public List<GameObject> LevelButtons = new List<GameObject>();
     public workshop Workshop;
     public RateApp Rating;
 
@@ -98,7 +99,7 @@ public class SceneBuilder
         GameObject campaign = Child(canvas, "CampaignPanel", Vector3.zero);
         for (int i = 1; i <= 9; i++)
         {
-            Widget<Button>(campaign, "" + i);
+            LevelButtons.Add(Widget<Button>(campaign, "" + i).gameObject);
         }
         GameObject tank = Root("Tank");
         tank.AddComponent<Rigidbody>();

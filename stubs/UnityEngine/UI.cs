@@ -14,7 +14,7 @@ namespace UnityEngine.UI
 
     public class Toggle : MonoBehaviour
     {
-        public bool isOn = true;
+        public bool isOn;
     }
 
     public class Button : MonoBehaviour
