@@ -1,3 +1,4 @@
+using System;
 using Complete;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -24,6 +25,32 @@ public abstract class GameTest
         Application.quitRequested = false;
         Application.openedURL = null;
         UnityEngine.Random.InitState(1);
+    }
+
+    protected static void Until(Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 50 && !done(); i++)
+        {
+            Engine.Step();
+        }
+    }
+
+    // Holds Fire for that long, then releases it.
+    protected static void Shoot(float hold)
+    {
+        CrossPlatformInputManager.SetButtonDown("Fire");
+        Engine.Run(hold);
+        CrossPlatformInputManager.SetButtonUp("Fire");
+        Engine.Step();
+    }
+
+    protected static GameObject Add<T>(string name, Vector3 position, Vector3 size) where T : Component, new()
+    {
+        var go = new GameObject(name);
+        go.transform.position = position;
+        SceneBuilder.Box(go, Vector3.zero, size);
+        go.AddComponent<T>();
+        return go;
     }
 
     protected static SceneBuilder Load(int buildIndex)
