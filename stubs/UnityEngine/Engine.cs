@@ -29,6 +29,21 @@ namespace UnityEngine
 
         public static void Step()
         {
+            try
+            {
+                Frame();
+            }
+            finally
+            {
+                s_InFrame = false;
+            }
+            SceneManagement.SceneManager.LoadPending();
+            Input.EndFrame();
+            UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.EndFrame();
+        }
+
+        private static void Frame()
+        {
             s_InFrame = true;
             frameCount++;
             time = frameCount * DeltaTime;
@@ -64,10 +79,6 @@ namespace UnityEngine
                 s_Destroys.Remove(d);
                 DestroyNow(d.Item1);
             }
-            s_InFrame = false;
-            SceneManagement.SceneManager.LoadPending();
-            Input.EndFrame();
-            UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.EndFrame();
         }
 
         private static List<MonoBehaviour> Running(bool started)
