@@ -103,6 +103,14 @@ public class SceneBuilder
         }
         GameObject tank = Root("Tank");
         tank.AddComponent<Rigidbody>();
+        FreeTank free = tank.AddComponent<FreeTank>();
+        free.turret = Child(tank, "Turret", new Vector3(0, 1.5f, 0)).transform;
+        free.m_FireTransform = Child(free.turret.gameObject, "FireTransform", new Vector3(0, 0.2f, 1.5f)).transform;
+        free.m_Shell = Shell("Shell", 10f);
+        GameObject camera = Root("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.transform.position = new Vector3(-8, 3, 12);
         Menu = canvas.AddComponent<MainMenu>();
         Menu.m_musicToggle = Widget<Toggle>(menuPanel, "Music");
     }

@@ -152,7 +152,7 @@ public class CombatTests : GameTest
         shooting = level.Player.GetComponent<PlayerTankShooting>();
         Pick(level, h => h.m_AimCube);
         DoubleTap(400, 300);
-        Add<Rotate>("Wall", new Vector3(0, 1, 0), new Vector3(10, 4, 1));
+        Box("Wall", new Vector3(0, 1, 0), new Vector3(10, 4, 1));
         Engine.Step();
         Assert.Equal("Unlock", shooting.m_PowerAudio.clip.name);
     }
@@ -332,7 +332,7 @@ public class CombatTests : GameTest
 
         level = Calm();
         Pick(level, h => h.m_HomingMissileCube);
-        Add<Rotate>("Wall", new Vector3(0, 1, 0), new Vector3(10, 4, 1));
+        Box("Wall", new Vector3(0, 1, 0), new Vector3(10, 4, 1));
         CrossPlatformInputManager.SetAxis("Mouse X", 1f);
         Engine.Run(0.1f);
         CrossPlatformInputManager.SetAxis("Mouse X", 0f);
@@ -355,9 +355,9 @@ public class CombatTests : GameTest
     public void DamagableObjectsScoreEachHitAndTheirDeathOnce()
     {
         SceneBuilder level = Calm();
-        GameObject barrel = Add<Damagable>("Barrel", new Vector3(0, 1, 0), new Vector3(2, 2, 2));
+        GameObject barrel = Box("Barrel", new Vector3(0, 1, 0), new Vector3(2, 2, 2));
+        var damagable = barrel.AddComponent<Damagable>();
         barrel.layer = SceneBuilder.TankLayer;
-        var damagable = barrel.GetComponent<Damagable>();
         damagable.m_health = 20f;
         Engine.Run(1f);
         Shoot(0.1f);

@@ -44,12 +44,11 @@ public abstract class GameTest
         Engine.Step();
     }
 
-    protected static GameObject Add<T>(string name, Vector3 position, Vector3 size) where T : Component, new()
+    protected static GameObject Box(string name, Vector3 position, Vector3 size)
     {
         var go = new GameObject(name);
         go.transform.position = position;
         SceneBuilder.Box(go, Vector3.zero, size);
-        go.AddComponent<T>();
         return go;
     }
 

@@ -22,7 +22,7 @@ public class LevelTests : GameTest
     // The player backs into a kill zone.
     private static SceneBuilder LoseLevel(SceneBuilder level)
     {
-        Add<destroyer>("KillZone", new Vector3(0, 1, -14), new Vector3(6, 2, 1));
+        Box("KillZone", new Vector3(0, 1, -14), new Vector3(6, 2, 1)).AddComponent<destroyer>();
         CrossPlatformInputManager.SetAxis("Vertical", -1f);
         Until(() => level.Loose.activeSelf, 3f);
         CrossPlatformInputManager.SetAxis("Vertical", 0f);
