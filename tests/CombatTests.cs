@@ -32,6 +32,16 @@ public class CombatTests : GameTest
     // The shown score, eased, comes within 2 points of the floored points.
     private static void Near(float points) => Assert.InRange(Score.GetScore(), Mathf.FloorToInt(points) - 2, Mathf.FloorToInt(points));
 
+    // Turns the turret with Mouse X for that long, waits for the gun, then fires.
+    private static void ShootTurned(float turn)
+    {
+        CrossPlatformInputManager.SetAxis("Mouse X", 1f);
+        Engine.Run(turn);
+        CrossPlatformInputManager.SetAxis("Mouse X", 0f);
+        Engine.Run(1f);
+        Shoot(0.1f);
+    }
+
     private static float Health(GameObject tank) => tank.GetComponent<TankHealth>().m_Slider.value;
 
     [Fact]
@@ -245,11 +255,7 @@ public class CombatTests : GameTest
     public void AShellThatTouchesNothingExplodesAtTheEndOfItsLifetime()
     {
         Calm();
-        CrossPlatformInputManager.SetAxis("Mouse X", 1f);
-        Engine.Run(0.3f);
-        CrossPlatformInputManager.SetAxis("Mouse X", 0f);
-        Engine.Run(1f);
-        Shoot(0.1f);
+        ShootTurned(0.3f);
         Engine.Run(9.8f);
         Assert.Single(Shells());
         Engine.Run(0.3f);
@@ -320,11 +326,7 @@ public class CombatTests : GameTest
     {
         SceneBuilder level = Calm();
         Pick(level, h => h.m_HomingMissileCube);
-        CrossPlatformInputManager.SetAxis("Mouse X", 1f);
-        Engine.Run(0.1f);
-        CrossPlatformInputManager.SetAxis("Mouse X", 0f);
-        Engine.Run(1f);
-        Shoot(0.1f);
+        ShootTurned(0.1f);
         Engine.Run(0.5f);
         Vector3 velocity = Assert.Single(Shells()).GetComponent<Rigidbody>().velocity;
         Assert.Equal(16.6f, velocity.magnitude, 1);
@@ -333,11 +335,7 @@ public class CombatTests : GameTest
         level = Calm();
         Pick(level, h => h.m_HomingMissileCube);
         Box("Wall", new Vector3(0, 1, 0), new Vector3(10, 4, 1));
-        CrossPlatformInputManager.SetAxis("Mouse X", 1f);
-        Engine.Run(0.1f);
-        CrossPlatformInputManager.SetAxis("Mouse X", 0f);
-        Engine.Run(1f);
-        Shoot(0.1f);
+        ShootTurned(0.1f);
         Engine.Run(0.3f);
         Assert.True(Assert.Single(Shells()).GetComponent<Rigidbody>().velocity.x > 8f);
 
