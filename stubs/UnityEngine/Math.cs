@@ -53,8 +53,6 @@ namespace UnityEngine
         public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Quaternion
@@ -148,7 +146,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
-        public static float Clamp01(float t) => Math.Clamp(t, 0f, 1f);
+        internal static float Clamp01(float t) => Math.Clamp(t, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float Abs(float f) => MathF.Abs(f);
         public static float Max(float a, float b) => MathF.Max(a, b);
