@@ -76,22 +76,26 @@ public class MenuTests : GameTest
         Assert.Equal(10, Scene);
         Assert.False(Application.quitRequested);
 
-        Load(0).Menu.Rate();
-        Assert.Equal(2, PlayerPrefs.GetInt("rated"));
-        Assert.Equal("market://details?id=com.quarania.spacetank", Application.openedURL);
+        RateApp rating = SceneBuilder.Build().Rating;
+        rating.Rate();
+        rating.QuitGame();
+        Assert.True(Application.quitRequested);
+        Application.quitRequested = false;
         Load(0).Menu.QuitGame();
         Assert.True(Application.quitRequested);
     }
 
     [Fact]
-    public void RatingScreenRatesAndQuits()
+    public void RateOnTheMenuOrTheRatingScreenStoresItAndOpensTheStore()
     {
-        RateApp rating = Load(10).Rating;
-        rating.Rate();
-        Assert.Equal(2, PlayerPrefs.GetInt("rated"));
-        Assert.Equal("market://details?id=com.quarania.spacetank", Application.openedURL);
-        rating.QuitGame();
-        Assert.True(Application.quitRequested);
+        foreach (System.Action rate in new System.Action[] { () => Load(0).Menu.Rate(), () => Load(10).Rating.Rate() })
+        {
+            PlayerPrefs.DeleteAll();
+            Application.openedURL = null;
+            rate();
+            Assert.Equal(2, PlayerPrefs.GetInt("rated"));
+            Assert.Equal("market://details?id=com.quarania.spacetank", Application.openedURL);
+        }
     }
 
     [Fact]
