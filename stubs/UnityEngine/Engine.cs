@@ -83,7 +83,7 @@ namespace UnityEngine
 
         private static List<MonoBehaviour> Running(bool started)
         {
-            return s_Objects.Where(g => g.IsAlive() && g.activeInHierarchy)
+            return GameObject.Active()
                 .SelectMany(g => g.m_Components.OfType<MonoBehaviour>())
                 .Where(b => b.enabled && (!started || b.m_Started)).ToList();
         }

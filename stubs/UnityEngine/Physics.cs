@@ -143,7 +143,7 @@ namespace UnityEngine
     {
         internal static IEnumerable<Collider> Colliders()
         {
-            return Engine.s_Objects.Where(g => g.IsAlive() && g.activeInHierarchy).SelectMany(g => g.m_Components.OfType<Collider>()).ToList();
+            return GameObject.Active().SelectMany(g => g.m_Components.OfType<Collider>()).ToList();
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
@@ -195,7 +195,7 @@ namespace UnityEngine
         // OnCollisionEnter, and contacts that ended send OnCollisionExit.
         internal static void Step(HashSet<(Collider, Collider)> contacts)
         {
-            foreach (Rigidbody body in Engine.s_Objects.Where(g => g.IsAlive() && g.activeInHierarchy).SelectMany(g => g.m_Components.OfType<Rigidbody>()).ToList())
+            foreach (Rigidbody body in GameObject.Active().SelectMany(g => g.m_Components.OfType<Rigidbody>()).ToList())
             {
                 if (!body.isKinematic)
                 {
