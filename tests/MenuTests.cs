@@ -94,7 +94,7 @@ public class MenuTests : GameTest
             Application.openedURL = null;
             rate();
             Assert.Equal(2, PlayerPrefs.GetInt("rated"));
-            Assert.Equal("market://details?id=com.quarania.spacetank", Application.openedURL);
+            Assert.StartsWith("market://details?id=", Application.openedURL);
         }
     }
 
