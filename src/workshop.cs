@@ -67,9 +67,9 @@ public class workshop : MonoBehaviour {
             int creditsRequired = this.getRequiredCredits(PlayerPrefs.GetInt("extrahealth", 0), healthCreditsMultiplier);
             healthButtonText.text = "Upgrade (" + creditsRequired + ")";
 
-            // The check is strict, so holding exactly the price leaves the button off. This
-            // matches the strict check in the Inc methods.
-            if (creditsRequired < currentCredits)
+            // Holding exactly the price turns the button on. This matches the check in the Inc
+            // methods.
+            if (creditsRequired <= currentCredits)
             {
                 healthButton.enabled = true;
             }
@@ -90,7 +90,7 @@ public class workshop : MonoBehaviour {
             int creditsRequired = this.getRequiredCredits(PlayerPrefs.GetInt("extraspeed", 0), speedCreditsMultiplier);
             speedButtonText.text = "Upgrade (" + creditsRequired + ")";
 
-            if (creditsRequired < currentCredits)
+            if (creditsRequired <= currentCredits)
             {
                 speedButton.enabled = true;
             }
@@ -111,7 +111,7 @@ public class workshop : MonoBehaviour {
             int creditsRequired = this.getRequiredCredits(PlayerPrefs.GetInt("extracannon", 0), cannonCreditsMultiplier);
             cannonButtonText.text = "Upgrade (" + creditsRequired + ")";
 
-            if (creditsRequired < currentCredits)
+            if (creditsRequired <= currentCredits)
             {
                 cannonButton.enabled = true;
             }
@@ -132,7 +132,7 @@ public class workshop : MonoBehaviour {
             int creditsRequired = this.getRequiredCredits(PlayerPrefs.GetInt("extrapower", 0), powerCreditsMultiplier);
             powerButtonText.text = "Upgrade (" + creditsRequired + ")";
 
-            if (creditsRequired < currentCredits)
+            if (creditsRequired <= currentCredits)
             {
                 powerButton.enabled = true;
             }
@@ -180,9 +180,9 @@ public class workshop : MonoBehaviour {
         int currentCredits = PlayerPrefs.GetInt("credits", 0);
         int creditsRequired = Mathf.FloorToInt(this.getRequiredCredits(currHealth, healthCreditsMultiplier));
 
-        // The check is strict, like updateButtonText. If credits fall short, nothing is saved, but
+        // The check matches updateButtonText. If credits fall short, nothing is saved, but
         // the labels are still refreshed below.
-        if (currentCredits > creditsRequired)
+        if (currentCredits >= creditsRequired)
         {
             PlayerPrefs.SetInt("extrahealth", currHealth + 1);
             PlayerPrefs.SetInt("credits", currentCredits - creditsRequired);
@@ -209,7 +209,7 @@ public class workshop : MonoBehaviour {
         int currentCredits = PlayerPrefs.GetInt("credits", 0);
         int creditsRequired = Mathf.FloorToInt(this.getRequiredCredits(currPower, powerCreditsMultiplier));
 
-        if (currentCredits > creditsRequired)
+        if (currentCredits >= creditsRequired)
         {
             PlayerPrefs.SetInt("extrapower", currPower + 1);
             PlayerPrefs.SetInt("credits", currentCredits - creditsRequired);
@@ -236,7 +236,7 @@ public class workshop : MonoBehaviour {
         int currentCredits = PlayerPrefs.GetInt("credits", 0);
         int creditsRequired = Mathf.FloorToInt(this.getRequiredCredits(currSpeed, speedCreditsMultiplier));
 
-        if (currentCredits > creditsRequired)
+        if (currentCredits >= creditsRequired)
         {
             PlayerPrefs.SetInt("extraspeed", currSpeed + 1);
             PlayerPrefs.SetInt("credits", currentCredits - creditsRequired);
@@ -263,7 +263,7 @@ public class workshop : MonoBehaviour {
         int currentCredits = PlayerPrefs.GetInt("credits", 0);
         int creditsRequired = Mathf.FloorToInt(this.getRequiredCredits(currCannon, cannonCreditsMultiplier));
 
-        if (currentCredits > creditsRequired)
+        if (currentCredits >= creditsRequired)
         {
             PlayerPrefs.SetInt("extracannon", currCannon + 1);
             PlayerPrefs.SetInt("credits", currentCredits - creditsRequired);

@@ -92,7 +92,7 @@ public class CombatTests : GameTest
     }
 
     [Fact]
-    public void TheCannonUpgradeShortensTheDelay()
+    public void TheCannonUpgradeShortensTheDelayAndAFullChargeStillTakesItsTime()
     {
         PlayerPrefs.SetInt("extracannon", 5);
         Calm();
@@ -101,6 +101,11 @@ public class CombatTests : GameTest
         Engine.Run(0.3f);
         Shoot(0.1f);
         Assert.Equal(2, Shells().Length);
+        Engine.Run(1f);
+        CrossPlatformInputManager.SetButtonDown("Fire");
+        Engine.Run(0.8f);
+        Assert.Contains(Shells(), s => s.GetComponent<Rigidbody>().velocity.z == 94f);
+        CrossPlatformInputManager.SetButtonUp("Fire");
     }
 
     [Fact]
@@ -261,6 +266,14 @@ public class CombatTests : GameTest
         Engine.Run(0.3f);
         Assert.Empty(Shells());
         Assert.True(GameObject.Find("ShellExplosion").GetComponent<ParticleSystem>().isPlaying);
+
+        PlayerPrefs.SetInt("extracannon", 1);
+        Calm();
+        ShootTurned(0.3f);
+        Engine.Run(19.8f);
+        Assert.Single(Shells());
+        Engine.Run(0.3f);
+        Assert.Empty(Shells());
     }
 
     [Fact]

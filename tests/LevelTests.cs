@@ -155,5 +155,13 @@ public class LevelTests : GameTest
         Assert.True(credits > 1000);
         Score.ResetGame();
         Assert.Equal(credits, PlayerPrefs.GetInt("credits"));
+
+        level = Load(6);
+        level.Enemies[0].GetComponent<EnemyTankMovement>().enabled = false;
+        level.Enemies[0].GetComponent<PlanModule_L0>().enabled = false;
+        level.Enemies[0].GetComponent<TankHealth>().TakeDamage(65f);
+        Engine.Run(5f);
+        level.Manager.Exit();
+        Assert.Equal(credits + 13, PlayerPrefs.GetInt("credits"));
     }
 }

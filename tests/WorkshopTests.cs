@@ -6,12 +6,12 @@ public class WorkshopTests : GameTest
     [Fact]
     public void ScreenShowsCreditsPricesAndWhatCanBeBought()
     {
-        PlayerPrefs.SetInt("credits", 3000);
+        PlayerPrefs.SetInt("credits", 2000);
         PlayerPrefs.SetInt("extrahealth", 1);
         PlayerPrefs.SetInt("extrapower", 5);
         workshop shop = Load(11).Workshop;
 
-        Assert.Equal("3000", shop.creditValue.text);
+        Assert.Equal("2000", shop.creditValue.text);
         Assert.Equal("Upgrade (4000)", shop.healthButtonText.text);
         Assert.False(shop.healthButton.enabled);
         Assert.Equal("Upgrade (1000)", shop.speedButtonText.text);
@@ -41,6 +41,11 @@ public class WorkshopTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("extraspeed"));
         Assert.Equal(500, PlayerPrefs.GetInt("credits"));
         Assert.Equal(0f, shop.speedSlider.value);
+
+        PlayerPrefs.SetInt("credits", 1000);
+        shop.IncSpeed();
+        Assert.Equal(1, PlayerPrefs.GetInt("extraspeed"));
+        Assert.Equal(0, PlayerPrefs.GetInt("credits"));
     }
 
     [Fact]

@@ -50,10 +50,6 @@ namespace Complete
         private void Start ()
         {
             m_FireButton = "Fire";
-            // Computed before the upgrade below raises m_MaxLaunchForce, so upgraded charging
-            // takes longer than m_MaxChargeTime.
-            m_ChargeSpeed = (m_MaxLaunchForce - m_MinLaunchForce) / m_MaxChargeTime;
-
             playerPower=this.GetComponent<PlayerPower>();
             // Level n adds 4*2^(n-1) force and cuts delay by 0.04*2^(n-1); level 5 gives 94 force
             // and a 0.36 s delay.
@@ -65,6 +61,8 @@ namespace Complete
                 case 5:m_MaxLaunchForce+=64;m_fireDelay-=0.64f;break;
                 default: break;
             }
+            // Computed after the upgrade, so a full charge takes m_MaxChargeTime.
+            m_ChargeSpeed = (m_MaxLaunchForce - m_MinLaunchForce) / m_MaxChargeTime;
         }
         
                

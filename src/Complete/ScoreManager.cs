@@ -142,9 +142,9 @@ namespace Complete
 
         public int TotalCreditsFinal()
         {
-            // This uses the eased score, not targetScore. Example: score 1000 and 3 kills give
+            // This uses the true score, targetScore. Example: score 1000 and 3 kills give
             // (1000+300)/50 = 26, plus 200 level credits makes 226.
-            float _score = ((float)score + ((float)kills * 100)) / scoreToCreditValue;
+            float _score = ((float)targetScore + ((float)kills * 100)) / scoreToCreditValue;
 
             return Mathf.FloorToInt(_score + (float)LevelCredit);           
         }

@@ -23,10 +23,6 @@ namespace Complete
         void Start()
         {
             m_rigidBody = GetComponent<Rigidbody>();
-            // The timeout uses the base m_MaxLifeTime, so the lifetime additions below do not
-            // change when it fires.
-            Invoke("explode", m_MaxLifeTime);
-
             // Every shell, friend or foe, gets 5 extra damage.
             m_MaxDamage += 5;
 
@@ -68,6 +64,8 @@ namespace Complete
                         break;
                 }
             }
+            // The timeout uses m_MaxLifeTime with the cannon upgrade's lifetime added.
+            Invoke("explode", m_MaxLifeTime);
         }
 
         private void OnTriggerEnter(Collider other)
