@@ -214,6 +214,12 @@ public class CombatTests : GameTest
     public void APowerPickedUpMeanwhileWaitsAndAHealthCubeRestoresHealth()
     {
         SceneBuilder level = Calm();
+        Pick(level, h => h.m_FatMissileCube);
+        Pick(level, h => h.m_LongRangeMissileCube);
+        Engine.Run(13f);
+        Assert.Equal("LONG RANGE MISSILE ACTIVATED:\nLong range missile.\nCan shoot farthest targets_", level.MessageText.text);
+
+        level = Calm();
         var power = level.Player.GetComponent<PlayerPower>();
         Pick(level, h => h.m_LongRangeMissileCube);
         Pick(level, h => h.m_AimCube);

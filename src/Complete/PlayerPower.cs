@@ -162,10 +162,12 @@ namespace Complete
 
         private IEnumerator TypeText(string message){
             messageText.text="_"; 
+            string typed="";
             foreach(char letter in message.ToCharArray()){
-             // Replaces the trailing cursor with the next letter plus a new cursor, typing one
-             // character every 0.1 s.
-             messageText.text=messageText.text.Substring(0,messageText.text.Length-1)+ letter + "_";
+             // Writes the letters typed so far plus a cursor, typing one character every 0.1 s.
+             // The text is not read back, so another message's clearing breaks nothing.
+             typed+=letter;
+             messageText.text=typed + "_";
              yield return new WaitForSeconds(.1f);
          }
          // Message stays 3 seconds after the last letter, then clears.
