@@ -216,8 +216,8 @@ public class SceneBuilder
         GameObject tank = Prefab(name);
         tank.tag = tag;
         tank.layer = TankLayer;
-        // Heavy, since nothing here pulls a pushed tank back down.
-        tank.AddComponent<Rigidbody>().mass = 1000f;
+        // The tank prefab keeps tanks on the ground.
+        tank.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionY;
         Box(tank, new Vector3(0, 1, 0), new Vector3(2, 2, 2));
         tank.AddComponent<AudioSource>();
         turret = Child(tank, "Turret", new Vector3(0, 1.5f, 0)).transform;

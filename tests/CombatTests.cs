@@ -242,15 +242,20 @@ public class CombatTests : GameTest
         far.GetComponent<EnemyTankMovement>().enabled = false;
         Object.Instantiate(level.Player.GetComponent<TankHealth>().m_AimCube, new Vector3(0, 1.7f, 0), Quaternion.identity);
         Object.Instantiate(level.PlayerPrefab, new Vector3(0, 0, -4), Quaternion.identity).GetComponent<PlayerTankShooting>().enabled = false;
+        var crate = new GameObject("Crate") { layer = SceneBuilder.TankLayer };
+        crate.transform.position = new Vector3(3, 0, 10);
+        SceneBuilder.Box(crate, new Vector3(0, 0.5f, 0), new Vector3(1, 1, 1));
+        crate.AddComponent<Rigidbody>();
         Engine.Run(1f);
         Shoot(0.2f);
         Until(() => Shells().Length == 0, 2f);
         float hurt = 100f - Health(enemy);
         Assert.InRange(hurt, 5f, 12f);
         Assert.Equal(100f, Health(far));
-        Assert.True(enemy.GetComponent<Rigidbody>().velocity.magnitude > 0f);
         Assert.True(GameObject.Find("ShellExplosion").GetComponent<ParticleSystem>().isPlaying);
         Engine.Run(2f);
+        Assert.True(crate.transform.position.y > 1f);
+        Assert.Equal(0f, enemy.transform.position.y);
         Near(hurt * 10f);
         Assert.NotNull(GameObject.Find("AimCube(Clone)"));
 

@@ -57,6 +57,16 @@ public class WorldTests : GameTest
         }
         Assert.InRange(seen.Count, 2, 3);
         Assert.All(seen.Values, speed => Assert.Equal(15f, speed, 2));
+
+        level = Load(3);
+        level.Player.transform.position = new Vector3(-14, 0, -22);
+        Engine.Run(6f);
+        enemy = level.Enemies[0].transform;
+        movement = level.Enemies[0].GetComponent<EnemyTankMovement>();
+        Assert.True(level.Player.GetComponent<TankHealth>().m_Slider.value < 100f);
+        Assert.InRange(Vector3.Distance(enemy.position, level.Player.transform.position), 9f, 10f);
+        Assert.True(Facing(enemy, level.Player.transform) > 0.95f);
+        Assert.True(Facing(movement.turret.transform, level.Player.transform) > 0.95f);
     }
 
     [Fact]

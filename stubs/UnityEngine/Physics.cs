@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics (Rigidbody, Collider, Collision, Physics, Ray, RaycastHit) and
-// Camera: plain bodies with no gravity and no collision response, axis-aligned boxes, contact
+// Camera: plain bodies with no gravity (a body's Y can be frozen) and no collision response, axis-aligned boxes, contact
 // messages, ray and sphere queries. Written from src/'s calls and shared/standin.md.
 using System;
 using System.Collections.Generic;
@@ -13,11 +13,19 @@ namespace UnityEngine
         Impulse
     }
 
+    public enum RigidbodyConstraints
+    {
+        None,
+        FreezePositionY
+    }
+
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public float mass = 1f;
         public bool isKinematic;
+        // HOST: set by the scene, as a prefab holds it.
+        public RigidbodyConstraints constraints;
 
         public Vector3 position
         {
@@ -199,7 +207,12 @@ namespace UnityEngine
             {
                 if (!body.isKinematic)
                 {
-                    body.position = body.position + body.velocity * Engine.DeltaTime;
+                    Vector3 moved = body.position + body.velocity * Engine.DeltaTime;
+                    if (body.constraints == RigidbodyConstraints.FreezePositionY)
+                    {
+                        moved.y = body.position.y;
+                    }
+                    body.position = moved;
                 }
             }
             List<Collider> all = Colliders().ToList();
