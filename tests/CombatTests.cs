@@ -12,15 +12,6 @@ public class CombatTests : GameTest
 
     private static GameObject[] Shells() => GameObject.FindGameObjectsWithTag("PlayerShell");
 
-    // The enemy stands still and holds its fire.
-    private static SceneBuilder Calm(int buildIndex = 1)
-    {
-        SceneBuilder level = Load(buildIndex);
-        level.Enemies[0].GetComponent<EnemyTankMovement>().enabled = false;
-        level.Enemies[0].GetComponent<PlanModule_L0>().enabled = false;
-        return level;
-    }
-
     // The player drives onto a power cube from the tank's own list.
     private static void Pick(SceneBuilder level, System.Func<TankHealth, Transform> cube)
     {
@@ -270,21 +261,17 @@ public class CombatTests : GameTest
     [Fact]
     public void AShellThatTouchesNothingExplodesAtTheEndOfItsLifetime()
     {
-        Calm();
-        ShootTurned(0.3f);
-        Engine.Run(9.8f);
-        Assert.Single(Shells());
-        Engine.Run(0.3f);
-        Assert.Empty(Shells());
-        Assert.True(GameObject.Find("ShellExplosion").GetComponent<ParticleSystem>().isPlaying);
-
-        PlayerPrefs.SetInt("extracannon", 1);
-        Calm();
-        ShootTurned(0.3f);
-        Engine.Run(19.8f);
-        Assert.Single(Shells());
-        Engine.Run(0.3f);
-        Assert.Empty(Shells());
+        foreach ((int upgrade, float lifetime) in new[] { (0, 10f), (1, 20f) })
+        {
+            PlayerPrefs.SetInt("extracannon", upgrade);
+            Calm();
+            ShootTurned(0.3f);
+            Engine.Run(lifetime - 0.2f);
+            Assert.Single(Shells());
+            Engine.Run(0.3f);
+            Assert.Empty(Shells());
+            Assert.True(GameObject.Find("ShellExplosion").GetComponent<ParticleSystem>().isPlaying);
+        }
     }
 
     [Fact]

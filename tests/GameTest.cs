@@ -59,4 +59,13 @@ public abstract class GameTest
         Engine.Step();
         return scene;
     }
+
+    // The enemy stands still and holds its fire.
+    protected static SceneBuilder Calm(int buildIndex = 1)
+    {
+        SceneBuilder level = Load(buildIndex);
+        level.Enemies[0].GetComponent<EnemyTankMovement>().enabled = false;
+        level.Enemies[0].GetComponent<PlanModule_L0>().enabled = false;
+        return level;
+    }
 }

@@ -156,9 +156,7 @@ public class LevelTests : GameTest
         Score.ResetGame();
         Assert.Equal(credits, PlayerPrefs.GetInt("credits"));
 
-        level = Load(6);
-        level.Enemies[0].GetComponent<EnemyTankMovement>().enabled = false;
-        level.Enemies[0].GetComponent<PlanModule_L0>().enabled = false;
+        level = Calm(6);
         level.Enemies[0].GetComponent<TankHealth>().TakeDamage(65f);
         Engine.Run(5f);
         level.Manager.Exit();
