@@ -159,6 +159,10 @@ public class LevelTests : GameTest
         level = Calm(6);
         level.Enemies[0].GetComponent<TankHealth>().TakeDamage(65f);
         Engine.Run(5f);
+        Assert.Equal("650", level.Manager.scoreValueText.text);
+        LoseLevel(level);
+        Engine.Run(5f);
+        Assert.Equal(("650", "650", "13"), (level.Manager.gameScoreText.text, level.Manager.TotalScoreText.text, level.Manager.TotalCreditsText.text));
         level.Manager.Exit();
         Assert.Equal(credits + 13, PlayerPrefs.GetInt("credits"));
     }

@@ -93,10 +93,20 @@ namespace Complete
         {
             if (targetScore != score)
             {
-                score = Mathf.Lerp(score, targetScore, 5.0f * Time.deltaTime);
+                score = Ease(score, targetScore, 5.0f * Time.deltaTime);
             }
 
             return Mathf.FloorToInt(score);
+        }
+
+        /// <summary>
+        /// Lerp's step shrinks to nothing just short of the target, where the value would stay, one
+        /// short once floored; within half a point it takes the target.
+        /// </summary>
+        private static float Ease(float value, float target, float t)
+        {
+            value = Mathf.Lerp(value, target, t);
+            return Mathf.Abs(target - value) < 0.5f ? target : value;
         }
 
         public void AddScore(int s)
@@ -160,7 +170,7 @@ namespace Complete
 
             if(totalCredit !=  _score)
             {
-                totalCredit = Mathf.Lerp(totalCredit, _score, 5.0f * Time.deltaTime);
+                totalCredit = Ease(totalCredit, _score, 5.0f * Time.deltaTime);
             }
 
             return Mathf.FloorToInt(totalCredit + (float)LevelCredit);
@@ -170,7 +180,7 @@ namespace Complete
         {
             if (gameScore != score)
             {
-                gameScore = Mathf.Lerp(gameScore, score, 10.0f * Time.deltaTime);
+                gameScore = Ease(gameScore, score, 10.0f * Time.deltaTime);
             }
 
             return Mathf.FloorToInt(gameScore);
@@ -184,7 +194,7 @@ namespace Complete
 
             if (totalScore != targetTotal)
             {
-                totalScore = Mathf.Lerp(totalScore, targetTotal, 10.0f * Time.deltaTime);
+                totalScore = Ease(totalScore, targetTotal, 10.0f * Time.deltaTime);
             }
             return Mathf.FloorToInt(totalScore);
         }
