@@ -47,7 +47,7 @@ public class MainMenu : MonoBehaviour
         campaignPanel.SetActive(false);
     }
 
-    public void FixedUpdate()
+    public void Update()
     {
         // Escape only acts while the campaign panel is showing, and it switches back to the main
         // panel.

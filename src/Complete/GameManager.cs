@@ -110,7 +110,7 @@ namespace Complete
         }
 
 
-        public void FixedUpdate()
+        public void Update()
         {            
             if(gameState == GameState.LOST || gameState == GameState.WIN)
             {
